@@ -40,7 +40,7 @@ namespace RimFace.Example
 
         private static T Def<T>(string defName, string label = null) where T : Def, new()
         {
-            var def = new T { defName = defName, label = label ?? defName.ToLowerInvariant() };
+            var def = new T { defName = defName, label = label ?? defName.Replace('_', ' ').ToLowerInvariant() };
             DefDatabase<T>.Add(def);
             return def;
         }
