@@ -68,6 +68,8 @@ namespace RimFace.Core
             pawn.style.beardDef = _beard;
             pawn.style.FaceTattoo = _faceTattoo;
             pawn.style.BodyTattoo = _bodyTattoo;
+            // A portrait rendered before the restore shows a look the pawn no longer has.
+            PortraitsCache.SetDirty(pawn);
         }
     }
 }
