@@ -152,15 +152,17 @@ namespace RimFace.Tests
         public void J11_CancelAndCloseGiveThePawnBackAndDoneKeepsIt()
         {
             var before = Look;
+            Do("click Pawn Maker");
             foreach (var close in new[] { "click Cancel", "click X" })
             {
-                Do("click Pawn Maker", "type 1 Zoe", "click Man", "key Return", "dclick Ancient (80+)", "type 1 Zoe", "click Thin");
+                Do("type 1 Zoe", "click Man", "key Return", "dclick Ancient (80+)", "type 1 Zoe", "click Thin");
                 Assert.NotEqual(before, Look);
                 Assert.Contains("== character card", Do(close));
                 Assert.Equal(before, Look);
                 Assert.Equal("Jane 'Jay' Doe", Jane.Name.ToStringFull);
+                Assert.Contains("{portrait " + before + "}", Do("click Pawn Maker"));
             }
-            Do("click Pawn Maker", "click Random all");
+            Do("click Random all");
             var kept = Look;
             Assert.Contains("message: [PositiveEvent] Pawn customized.", Do("click I'm done!"));
             Assert.Equal(kept, Look);
