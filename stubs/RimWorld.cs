@@ -86,10 +86,10 @@ namespace RimWorld
 
         private static string Draw(string[] bank) => bank[Rand.Range(0, bank.Length)];
 
-        public static NameTriple TryGetRandomUnusedSolidName(Gender gender, string requiredLastName = null)
+        public static NameTriple TryGetRandomUnusedSolidName(Gender gender)
         {
             string first = Draw(gender == Gender.Female ? FemaleFirst : MaleFirst);
-            return new NameTriple(first, first, requiredLastName ?? Draw(Last));
+            return new NameTriple(first, first, Draw(Last));
         }
 
         public static Name GeneratePawnName(Pawn pawn) => TryGetRandomUnusedSolidName(pawn.gender);

@@ -68,7 +68,6 @@ namespace Verse
         private static System.Random _random = new System.Random(1);
         private static readonly Stack<System.Random> Pushed = new Stack<System.Random>();
 
-        public static int Seed { set { _random = new System.Random(value); } }
         public static int Int => _random.Next(int.MinValue, int.MaxValue);
         /// <summary>min inclusive, max exclusive; an empty range gives min.</summary>
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);

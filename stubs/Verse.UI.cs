@@ -147,7 +147,6 @@ namespace Verse
         public virtual Vector2 InitialSize => new Vector2(500f, 500f);
         public abstract void DoWindowContents(Rect inRect);
         public virtual void PreClose() { }
-        public bool IsOpen => Find.WindowStack.Windows.Contains(this);
 
         public void Close(bool doCloseSound = true) => Find.WindowStack.TryRemove(this);
 
