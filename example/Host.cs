@@ -113,6 +113,7 @@ namespace RimFace.Example
             Frame(new Event { type = EventType.Repaint });
             var item = ScreenRecord.Items.FirstOrDefault(d => d.Owner == Top && d.Text == text && d.Kind != "tip");
             if (item == null) return false;
+            GUIUtility.keyboardControl = 0;
             Frame(new Event { type = EventType.MouseDown, mousePosition = item.Rect.center });
             return true;
         }
@@ -145,8 +146,10 @@ namespace RimFace.Example
                     var field = arg.Split(new[] { ' ' }, 2);
                     if (int.TryParse(field[0], out int f))
                     {
-                        ScreenRecord.Type(f, field.Length > 1 ? field[1] : "");
+                        GUIUtility.keyboardControl = f;
                         Frame(new Event { type = EventType.KeyDown });
+                        foreach (char c in field.Length > 1 ? field[1] : "")
+                            Frame(new Event { type = EventType.KeyDown, character = c, keyCode = c == ' ' ? KeyCode.Space : char.IsLetter(c) && Enum.TryParse(char.ToUpperInvariant(c).ToString(), out KeyCode k) ? k : KeyCode.None });
                     }
                     else note = "type <n> <text>";
                     break;

@@ -98,8 +98,15 @@ namespace UnityEngine
         public static Event current = new Event { type = EventType.Repaint };
         public EventType type;
         public KeyCode keyCode;
+        public char character;
         public Vector2 mousePosition;
         public void Use() { type = EventType.Used; }
+    }
+
+    /// <summary>The text field number (in the top window) that has keyboard focus; 0 for none.</summary>
+    public static class GUIUtility
+    {
+        public static int keyboardControl;
     }
 
     public static class GUI

@@ -1,8 +1,8 @@
 /*
  * Stand-in for the game's immediate-mode UI (Verse widgets, windows and the window stack). Each
  * frame runs the one Event.current: on Repaint, ScreenRecord notes what is drawn with its screen
- * rect; on a mouse click, a button under the point returns true; a text field returns what the
- * host typed into it.
+ * rect; on a mouse click, a button under the point returns true; the focused text field takes
+ * each typed key's character, and a key with none clears it.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace Verse
         public int Field;
     }
 
-    /// <summary>The stand-in screen: what was drawn, the drawing offset and clip, and the text the host types.</summary>
+    /// <summary>The stand-in screen: what was drawn, and the drawing offset and clip.</summary>
     public static class ScreenRecord
     {
         public static readonly List<Drawn> Items = new List<Drawn>();
@@ -31,8 +31,6 @@ namespace Verse
         private static Rect _clip = Everywhere;
         private static readonly Rect Everywhere = new Rect(-1e6f, -1e6f, 2e6f, 2e6f);
         private static int _fieldCount;
-        private static int _typedField;
-        private static string _typedText;
 
         /// <summary>Starts drawing for a window (null for what lies under all windows) at a screen position.</summary>
         public static void Begin(Window owner, Vector2 origin)
@@ -40,8 +38,6 @@ namespace Verse
             Owner = owner; _offset = origin; _clip = Everywhere; _fieldCount = 0; Groups.Clear();
         }
 
-        /// <summary>The next frame's text field number <paramref name="field"/> (1-based, in its window) returns this text.</summary>
-        public static void Type(int field, string text) { _typedField = field; _typedText = text; }
 
         public static Rect ToScreen(Rect r) => new Rect(r.x + _offset.x, r.y + _offset.y, r.width, r.height);
 
@@ -79,10 +75,10 @@ namespace Verse
         public static string TextField(Rect local, string text)
         {
             int n = ++_fieldCount;
-            if (Event.current.type == EventType.KeyDown && n == _typedField && Owner == Find.WindowStack.Windows.LastOrDefault())
+            if (Event.current.type == EventType.KeyDown && n == GUIUtility.keyboardControl && Owner == Find.WindowStack.Windows.LastOrDefault())
             {
-                text = _typedText;
-                _typedField = 0;
+                text = Event.current.character == '\0' ? "" : text + Event.current.character;
+                Event.current.Use();
             }
             Record("field", text, local, n);
             return text;

@@ -111,8 +111,8 @@ namespace RimFace.Tests
         [Fact]
         public void J7_NameFieldsAndDiceRenameThePawn()
         {
-            Do("click Pawn Maker", "type 1 Ann", "type 2 Bee", "type 3 Cole");
-            Assert.Equal("Ann 'Bee' Cole", Jane.Name.ToStringFull);
+            Assert.Contains("Step 1 of", Do("click Pawn Maker", "type 1 Ann", "type 2 Bess Row", "type 3 Cole"));
+            Assert.Equal("Ann 'Bess Row' Cole", Jane.Name.ToStringFull);
             var screen = Do("click 🎲");
             var name = (NameTriple)Jane.Name;
             Assert.NotEqual("Ann", name.First);

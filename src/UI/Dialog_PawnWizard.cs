@@ -143,6 +143,7 @@ namespace RimFace.UI
             // Only KeyDown events are handled; repeats and releases fall through untouched.
             if (Event.current.type != EventType.KeyDown) return;
             if (_controller.Done || _showVariations) return; // only while actively choosing
+            if (GUIUtility.keyboardControl != 0) return; // keys typed into a text field stay there
 
             WizardStep step = _controller.Current;
             switch (Event.current.keyCode)
