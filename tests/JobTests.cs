@@ -143,6 +143,7 @@ namespace RimFace.Tests
             var variant = tiles.First(i => lines[i] != "{portrait " + Look + "}" && lines.Count(l => l == lines[i + 1]) == 1);
             Do("click " + lines[variant + 1]);
             Assert.Equal(lines[variant], "{portrait " + Look + "}");
+            Assert.All(Enumerable.Range(0, 30), _ => Assert.DoesNotContain("Furskin", Do("click Reroll variants")));   // needs a gene Jane lacks
             Assert.Contains("Which one looks best?", Do("click Reroll variants"));
             Assert.Contains("All set!", Do("click Adjust details"));
             Assert.Contains("Step 1 of", Do("click Tweak (9 variants)", "click Lemme start over"));

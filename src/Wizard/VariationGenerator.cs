@@ -94,10 +94,11 @@ namespace RimFace.Wizard
 
         private static string TweakHead(Dictionary<string, object> picks, WizardState s)
         {
-            // Child-like head types are excluded as in the head shape step, but no gene
-            // requirement is checked here.
+            // Child-like head types and heads whose required genes the pawn lacks are excluded,
+            // as in the head shape step.
             var pool = DefDatabase<HeadTypeDef>.AllDefsListForReading
-                .Where(h => !AgeFilter.IsChildLike(h)).ToList();
+                .Where(h => !AgeFilter.IsChildLike(h))
+                .Where(h => Steps.Step_HeadShape.PawnSatisfiesGeneRequirements(s.TargetPawn, h)).ToList();
             if (pool.Count == 0) return null;
             picks["headShape"] = pool[Rand.Range(0, pool.Count)];
             return "head";

@@ -57,7 +57,7 @@ namespace RimFace.Wizard.Steps
                 .Where(h => PawnSatisfiesGeneRequirements(pawn, h));
         }
 
-        private static bool PawnSatisfiesGeneRequirements(Pawn pawn, HeadTypeDef h)
+        internal static bool PawnSatisfiesGeneRequirements(Pawn pawn, HeadTypeDef h)
         {
             // Null or empty requiredGenes passes for any pawn, even a missing one.
             if (h.requiredGenes.NullOrEmpty()) return true;
