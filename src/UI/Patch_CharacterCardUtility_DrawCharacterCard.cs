@@ -22,9 +22,9 @@ namespace RimFace.UI
             if (pawn == null) return;
             if (!pawn.RaceProps.Humanlike) return;
 
-            // xMax − 120 + 56 = xMax − 64, so the 120 px button reaches 56 px past the card's
+            // xMax − 120 − 56 = xMax − 176, so the 120 px button ends 56 px inside the card's
             // right edge.
-            var btnRect = new Rect(rect.xMax - ButtonW + 56f, rect.y + 4f, ButtonW, ButtonH);
+            var btnRect = new Rect(rect.xMax - ButtonW - 56f, rect.y + 4f, ButtonW, ButtonH);
             if (Widgets.ButtonText(btnRect, "Pawn Maker"))
             {
                 Find.WindowStack.Add(new Dialog_PawnWizard(pawn));
