@@ -38,7 +38,6 @@ namespace Verse
             Owner = owner; _offset = origin; _clip = Everywhere; _fieldCount = 0; Groups.Clear();
         }
 
-
         public static Rect ToScreen(Rect r) => new Rect(r.x + _offset.x, r.y + _offset.y, r.width, r.height);
 
         public static void Push(Rect outRect, Vector2 scroll)

@@ -96,9 +96,7 @@ namespace RimFace.Wizard
         {
             // Child-like head types and heads whose required genes the pawn lacks are excluded,
             // as in the head shape step.
-            var pool = DefDatabase<HeadTypeDef>.AllDefsListForReading
-                .Where(h => !AgeFilter.IsChildLike(h))
-                .Where(h => Steps.Step_HeadShape.PawnSatisfiesGeneRequirements(s.TargetPawn, h)).ToList();
+            var pool = Steps.Step_HeadShape.CompatibleHeads(s.TargetPawn).ToList();
             if (pool.Count == 0) return null;
             picks["headShape"] = pool[Rand.Range(0, pool.Count)];
             return "head";

@@ -50,14 +50,14 @@ namespace RimFace.Wizard.Steps
         /// pawn. A head with empty requiredGenes is always safe; one with
         /// requirements only applies when the pawn has every listed gene.
         /// </summary>
-        private static IEnumerable<HeadTypeDef> CompatibleHeads(Pawn pawn)
+        internal static IEnumerable<HeadTypeDef> CompatibleHeads(Pawn pawn)
         {
             return DefDatabase<HeadTypeDef>.AllDefsListForReading
                 .Where(h => !AgeFilter.IsChildLike(h))
                 .Where(h => PawnSatisfiesGeneRequirements(pawn, h));
         }
 
-        internal static bool PawnSatisfiesGeneRequirements(Pawn pawn, HeadTypeDef h)
+        private static bool PawnSatisfiesGeneRequirements(Pawn pawn, HeadTypeDef h)
         {
             // Null or empty requiredGenes passes for any pawn, even a missing one.
             if (h.requiredGenes.NullOrEmpty()) return true;
