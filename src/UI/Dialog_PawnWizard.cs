@@ -275,22 +275,22 @@ namespace RimFace.UI
             const float tileH = 124f;
             const float pad = 10f;
             // 16 px is kept for the vertical scrollbar. n tiles need n·150 + (n−1)·10 px, hence
-            // floor((cols+10)/160). For example, width 700 gives cols 684, 4 per row, content 630
-            // wide and startX 27; at least one column is always used.
-            float cols = outRect.width - DividerW; // width we lay columns into
-            int perRow = Mathf.Max(1, Mathf.FloorToInt((cols + pad) / (tileW + pad)));
+            // floor((gridWidth+10)/160). For example, width 700 gives gridWidth 684, 4 per row,
+            // content 630 wide and startX 27; at least one column is always used.
+            float gridWidth = outRect.width - DividerW;
+            int perRow = Mathf.Max(1, Mathf.FloorToInt((gridWidth + pad) / (tileW + pad)));
             // For example, 10 choices at 4 per row give 3 rows and a content height of 3·124 +
             // 2·10 = 392. The view is never shorter than the outer rect.
             int rows = Mathf.CeilToInt(choices.Count / (float)perRow);
 
             float contentWidth = perRow * tileW + (perRow - 1) * pad;
             float contentHeight = rows * tileH + (rows - 1) * pad;
-            Rect viewRect = new Rect(0f, 0f, cols, Mathf.Max(contentHeight, outRect.height));
+            Rect viewRect = new Rect(0f, 0f, gridWidth, Mathf.Max(contentHeight, outRect.height));
 
             Widgets.BeginScrollView(outRect, ref _scrollPos, viewRect);
 
             // Center the column block horizontally
-            float startX = (cols - contentWidth) / 2f;
+            float startX = (gridWidth - contentWidth) / 2f;
 
             // Compute current pick for "selected" outline
             object currentPickPayload = _controller.State.Has(step.Id) ? _controller.State.Picks[step.Id] : null;
@@ -646,16 +646,16 @@ namespace RimFace.UI
             Widgets.DrawBoxSolid(rect, new Color(0.16f, 0.16f, 0.16f));
             if (Mouse.IsOver(rect)) Widgets.DrawHighlight(rect);
 
-            var pad = rect.ContractedBy(6f);
+            var padded = rect.ContractedBy(6f);
             // The portrait area is the padded tile minus a 22 px label strip at the bottom; a gray
             // block stands in when the texture is null.
-            var labelArea = new Rect(pad.x, pad.y, pad.width, pad.height - 22f);
+            var portraitArea = new Rect(padded.x, padded.y, padded.width, padded.height - 22f);
             if (v.Portrait != null)
-                GUI.DrawTexture(labelArea, v.Portrait, ScaleMode.ScaleToFit);
+                GUI.DrawTexture(portraitArea, v.Portrait, ScaleMode.ScaleToFit);
             else
-                Widgets.DrawBoxSolid(labelArea, Color.gray);
+                Widgets.DrawBoxSolid(portraitArea, Color.gray);
 
-            Rect labelRect = new Rect(pad.x, pad.yMax - 22f, pad.width, 22f);
+            Rect labelRect = new Rect(padded.x, padded.yMax - 22f, padded.width, 22f);
             // Text.Anchor is global IMGUI state, so it is put back after the centred label.
             TextAnchor before = Text.Anchor;
             Text.Anchor = TextAnchor.MiddleCenter;

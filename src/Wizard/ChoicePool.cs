@@ -27,8 +27,8 @@ namespace RimFace.Wizard
 
             // Seed 0 means a fresh draw from the global generator; PushState and PopState keep the
             // sampling from shifting the game's own random sequence.
-            int prevSeed = seed != 0 ? seed : Rand.Int;
-            Rand.PushState(prevSeed);
+            int drawSeed = seed != 0 ? seed : Rand.Int;
+            Rand.PushState(drawSeed);
             var result = new List<T>(count);
             var indexes = Enumerable.Range(0, list.Count).ToList();
             for (int i = 0; i < count; i++)

@@ -17,11 +17,11 @@ namespace RimFace.Wizard.Steps
         public override IReadOnlyList<Choice> GetChoices(WizardState s)
         {
             var result = new List<Choice>();
-            foreach (var kv in EnumToDef.AllSkinMelaninGenes())
+            foreach (var gene in EnumToDef.AllSkinMelaninGenes())
             {
                 // Genes without a base skin colour get a gray swatch instead of none.
-                var color = kv.skinColorBase ?? UnityEngine.Color.gray;
-                result.Add(new Choice(kv.defName, kv.LabelCap.ToString(), kv, color, null, kv.description));
+                var color = gene.skinColorBase ?? UnityEngine.Color.gray;
+                result.Add(new Choice(gene.defName, gene.LabelCap.ToString(), gene, color, null, gene.description));
             }
             return result;
         }
