@@ -4,7 +4,6 @@
  */
 using System.Collections.Generic;
 using RimFace.Core;
-using UnityEngine;
 
 namespace RimFace.Wizard.Steps
 {
@@ -20,10 +19,7 @@ namespace RimFace.Wizard.Steps
             var result = new List<Choice>();
             // The list is not filtered by any earlier pick, so a reroll returns the same genes.
             foreach (var gene in EnumToDef.AllHairColorGenes())
-            {
-                Color c = gene.hairColorOverride.Value;
-                result.Add(new Choice(gene.defName, gene.LabelCap.ToString(), gene, c, null, gene.description));
-            }
+                result.Add(new Choice(gene.defName, gene.LabelCap.ToString(), gene, gene.hairColorOverride.Value, null, gene.description));
             return result;
         }
     }
